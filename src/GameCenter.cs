@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it holds no state or behaviour.
+/// </summary>
+public class GameCenter : MonoBehaviour {
+}
