@@ -3,7 +3,6 @@ using UnityEngine;
 
 /// Purchasing imports
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 
 public class Audio : MonoBehaviour
 {
