@@ -34,8 +34,8 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
     void Start()
     {
         gameController = Utils.GetGameController();
-        // The list is copied, and currentCat indexes into it.
-        catPrefabs = new List<GameObject>(gameController.catPrefabs);
+        // The crew is copied, and currentCat indexes into it.
+        catPrefabs = new List<GameObject>(gameController.LoadCatPrefabs());
         catIndicator.SetActive(false);
     }
 

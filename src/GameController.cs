@@ -254,6 +254,7 @@ public class GameController : MonoBehaviour {
 
 	void Awake () {
 		Application.targetFrameRate = 60;
+    LoadGameSettings();
     TouchScreenKeyboard.hideInput = true;
 
     foreach(GameObject button in restorePurchasesButtons) {
@@ -274,7 +275,6 @@ public class GameController : MonoBehaviour {
     }
 
     UpdateWindSpeedText();
-    LoadGameSettings();
 		LoadPauseableObservers();
 
 		Time.timeScale = 1f; // Time.timeScale should always be 1 at start of Start() in case the game gets paused and restarted.

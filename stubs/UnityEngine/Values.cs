@@ -23,7 +23,7 @@ namespace UnityEngine {
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
 		public override string ToString() {
-			return string.Format("({0:F2}, {1:F2})", x, y);
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
 		}
 	}
 
@@ -47,7 +47,7 @@ namespace UnityEngine {
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 
 		public override string ToString() {
-			return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z);
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
 		}
 	}
 
