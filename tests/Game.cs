@@ -12,6 +12,7 @@ using Xunit;
 // One launch of the player on a data folder of its own; the engine is global state, so tests run one at a time.
 public class Game {
 	public string data;
+	public float timerAtDrop;
 
 	public Game(string data = null, bool development = false, RuntimePlatform platform = RuntimePlatform.Android) {
 		this.data = data ?? Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid());
@@ -67,9 +68,11 @@ public class Game {
 			Cat cat = WaitingCat();
 			if (cat != null && cat.isReleased == false) {
 				float fall = (float)Math.Sqrt(2 * (cat.transform.position.y - 0.52f) / 9.81f);
+				float drift = gc.windSpeed * (gc.isWindFacingLeft ? -0.25f : 0.25f) * fall * fall;
 				foreach (Person p in People()) {
 					Vector2 v = p.GetComponent<Rigidbody2D>().velocity;
-					if (p.collisionCount == 0 && v.x != 0 && Math.Abs(p.transform.position.x + v.x * fall - cat.transform.position.x) < 0.02f) {
+					if (p.collisionCount == 0 && v.x != 0 && Math.Abs(p.transform.position.x + v.x * fall - cat.transform.position.x - drift) < 0.02f) {
+						timerAtDrop = gc.timer;
 						Run("key Space\nwait 1");
 						return;
 					}
@@ -78,6 +81,21 @@ public class Game {
 			Run("wait 0");
 		}
 		throw new Exception("no person came under the cat");
+	}
+
+	public static GameSettings Settings() {
+		return (GameSettings)typeof(GameController).GetField("gameSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	// Runs frames until the condition holds, at most the given seconds of game time.
+	public void Until(Func<bool> condition, float seconds = 30) {
+		for (int i = 0; i < seconds * 10 && !condition(); i++) Run("wait 0.1");
+		Assert.True(condition());
+	}
+
+	public void PlayUntilGameOver() {
+		StartPlaying();
+		Until(() => Shown("Game Over Menu") || Shown("High Score Entry"));
 	}
 
 	public void StartPlaying() {
