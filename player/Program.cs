@@ -34,6 +34,7 @@ public static class Program {
 		Engine.RegisterScene(0, Scene.Build);
 		SceneManager.LoadSceneAsync(0);
 		Engine.Frame();
+		Engine.Frame();
 	}
 
 	public static string Run(string line) {

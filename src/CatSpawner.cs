@@ -34,8 +34,8 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
     void Start()
     {
         gameController = Utils.GetGameController();
-        // The crew is copied, and currentCat indexes into it.
-        catPrefabs = new List<GameObject>(gameController.LoadCatPrefabs());
+        // The list is copied, and currentCat indexes into it.
+        catPrefabs = new List<GameObject>(gameController.catPrefabs);
         catIndicator.SetActive(false);
     }
 
@@ -52,6 +52,8 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
 
     public void InstantiateCat() {
         Debug.Log("Instantiating cat with InstantiateCat()");
+        // Each game takes the crew of the current mode.
+        catPrefabs = new List<GameObject>(gameController.LoadCatPrefabs());
 
         // Cats spawn 0.09 above the current level's origin, at its x and z.
         catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + 0.09f;

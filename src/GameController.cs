@@ -254,7 +254,6 @@ public class GameController : MonoBehaviour {
 
 	void Awake () {
 		Application.targetFrameRate = 60;
-    LoadGameSettings();
     TouchScreenKeyboard.hideInput = true;
 
     foreach(GameObject button in restorePurchasesButtons) {
@@ -275,6 +274,8 @@ public class GameController : MonoBehaviour {
     }
 
     UpdateWindSpeedText();
+    LoadGameSettings();
+    LoadCatPrefabs();
 		LoadPauseableObservers();
 
 		Time.timeScale = 1f; // Time.timeScale should always be 1 at start of Start() in case the game gets paused and restarted.

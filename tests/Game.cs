@@ -80,7 +80,7 @@ public class Game {
 			}
 			Run("wait 0");
 		}
-		throw new Exception("no person came under the cat");
+		throw new Exception("no person came under the cat: " + Run("show") + gc.currentLvl + " " + gc.currentChopperLvl + " " + gc.timer + " " + gc.isGameOver);
 	}
 
 	public static GameSettings Settings() {

@@ -24,11 +24,11 @@ namespace UnityEngine {
 		}
 
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) {
-			force += f;
+			if (simulated) force += f;
 		}
 
 		public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force) {
-			torque += t;
+			if (simulated) torque += t;
 		}
 
 		internal void Step(float dt) {
