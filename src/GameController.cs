@@ -1793,7 +1793,6 @@ public class GameController : MonoBehaviour {
 		if (!string.IsNullOrEmpty(filePath)) {
 			filePath = filePath + ".png";
 		}
-		screenshotRecorder.ClearStillsList();
 		string[] imageFileList = string.IsNullOrEmpty(filePath) ? (new string[]{}) : (new string[]{filePath});
 		string title = "I got " + score + " points in #DropCats!";
 		string imageMime = "image/*";

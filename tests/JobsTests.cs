@@ -25,13 +25,21 @@ public class JobsTests {
 	[Fact]
 	public void TutorialStartsWithSpace() {
 		Game game = new Game();
-		game.Run("key Space\nwait 1");
+		game.Run("key Space\nwait 1.5");
 		string screen = game.Run("show");
 		Assert.DoesNotContain("[Start Menu]", screen);
 		Assert.Contains("TAP ANYWHERE TO DROP", screen);
 		Assert.Contains("Person", screen);
 		Assert.Contains("Crosshairs(Clone)", screen);
-		Assert.Equal(1.29f, Game.WaitingCat().transform.position.y, 2);
+		Cat first = Game.WaitingCat();
+		Assert.Equal(1.29f, first.transform.position.y, 2);
+		Assert.True(game.gc.isTutorialRunning);
+		game.Run("tap 180 630");
+		Assert.False(first.isReleased);
+		game.Run("tap 180 300\nwait 2");
+		Assert.True(first.isReleased);
+		Assert.Equal(0, game.gc.score);
+		Assert.NotSame(first, Game.WaitingCat());
 		Assert.True(game.gc.isTutorialRunning);
 	}
 }
@@ -47,6 +55,7 @@ public class PlayTests {
 		Assert.True(gc.gameplayCanvas.gameObject.activeSelf);
 		Assert.False(gc.isTutorialRunning);
 		Assert.Contains("Coin(Clone)", game.Run("show"));
+		Assert.Contains("Phone(Clone)", game.Run("show"));
 		Assert.Contains(Game.People(), p => p.collisionCount == 1);
 		game.Until(() => gc.currentLvl == 1 && Game.WaitingCat() != null);
 		Assert.Equal(1.89f, Game.WaitingCat().transform.position.y, 2);

@@ -92,7 +92,12 @@ public class ShareAndWinTests {
 		Assert.Equal(0x89, png[0]);
 		Assert.Equal(360, png[18] << 8 | png[19]);
 		Assert.Equal(640, png[22] << 8 | png[23]);
+		Transform selector = Game.Find("Screenshot Selector").transform;
+		Assert.NotNull(selector.Find(NativeShare.lastFiles[0].Replace(".png", "")).GetComponent<Image>().sprite);
+		game.Run("click Left Arrow\nclick Right Arrow");
+		Assert.False(Game.Shown("Left Arrow"));
 		game.Run("click Cancel");
+		Assert.Equal(4, selector.childCount);
 		Assert.False(Game.Shown("Screenshot Selector"));
 	}
 
