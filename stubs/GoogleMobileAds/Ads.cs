@@ -42,7 +42,6 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs {
-		public string Message;
 	}
 
 	public class CustomNativeEventArgs : EventArgs {

@@ -17,6 +17,7 @@ namespace UnityEngine {
 		public RigidbodyConstraints2D constraints;
 		internal Vector2 force;
 		internal float torque;
+		float rotation;
 
 		public Vector2 position {
 			get { return transform.position; }
@@ -45,8 +46,6 @@ namespace UnityEngine {
 			force = Vector2.zero;
 			torque = 0;
 		}
-
-		float rotation;
 	}
 
 	public class Collider2D : Behaviour {
