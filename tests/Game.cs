@@ -66,7 +66,7 @@ public class Game {
 	public void DropOnPerson() {
 		for (int i = 0; i < 1200; i++) {
 			Cat cat = WaitingCat();
-			if (cat != null && cat.isReleased == false) {
+			if (cat != null) {
 				float fall = (float)Math.Sqrt(2 * (cat.transform.position.y - 0.52f) / 9.81f);
 				float drift = gc.windSpeed * (gc.isWindFacingLeft ? -0.25f : 0.25f) * fall * fall;
 				foreach (Person p in People()) {
