@@ -405,8 +405,7 @@ public static class Scene {
 	}
 
 	static Image Notice(string name, Transform parent, string text) {
-		Image image = PopUp(name, parent, text).gameObject.AddComponent<Image>();
-		return image;
+		return PopUp(name, parent, text).gameObject.AddComponent<Image>();
 	}
 
 	static Button Button(string name, Transform parent, UnityAction action) {

@@ -46,10 +46,6 @@ public class Game {
 		return new Game(data);
 	}
 
-	public static GameObject Find(string name) {
-		return GameObject.Find(name);
-	}
-
 	public static bool Shown(string name) {
 		return GameObject.Find(name) != null;
 	}

@@ -55,7 +55,7 @@ public class PlayTests {
 		Assert.True(gc.gameplayCanvas.gameObject.activeSelf);
 		Assert.False(gc.isTutorialRunning);
 		Assert.Contains("Coin(Clone)", game.Run("show"));
-		Assert.Equal("Idle", Game.Find("Phone(Clone)").GetComponent<Animator>().state);
+		Assert.Equal("Idle", GameObject.Find("Phone(Clone)").GetComponent<Animator>().state);
 		Assert.Equal("Coin", gc.audioSfx.GetComponent<AudioSource>().lastOneShot.name);
 		Assert.Contains(Game.People(), p => p.collisionCount == 1);
 		game.Until(() => gc.currentLvl == 1 && Game.WaitingCat() != null);

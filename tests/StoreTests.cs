@@ -19,7 +19,7 @@ public class StoreTests {
 	public void BuyAnsweredUnpaidClosesTheModalAndKeepsTheBanner() {
 		Game game = new Game();
 		game.Run("click Remove Ads");
-		Game.Find("Buy").GetComponent<Button>().onClick.Invoke();
+		GameObject.Find("Buy").GetComponent<Button>().onClick.Invoke();
 		Assert.True(Game.Shown("Purchase In Progress Modal"));
 		game.Run("wait 0");
 		Assert.False(Game.Shown("Purchase In Progress Modal"));
@@ -92,7 +92,7 @@ public class ShareAndWinTests {
 		Assert.Equal(0x89, png[0]);
 		Assert.Equal(360, png[18] << 8 | png[19]);
 		Assert.Equal(640, png[22] << 8 | png[23]);
-		Transform selector = Game.Find("Screenshot Selector").transform;
+		Transform selector = GameObject.Find("Screenshot Selector").transform;
 		Assert.NotNull(selector.Find(NativeShare.lastFiles[0].Replace(".png", "")).GetComponent<Image>().sprite);
 		game.Run("click Left Arrow\nclick Right Arrow");
 		Assert.False(Game.Shown("Left Arrow"));
