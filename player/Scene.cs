@@ -73,9 +73,9 @@ public static class Scene {
 		Text timerText = Label("Timer", hud.transform, "10");
 		timerText.gameObject.AddComponent<Animator>();
 		GameObject windIndicator = Make("Wind", hud.transform);
-		Image windArrow = Make("Wind Arrow", windIndicator.transform).AddComponent<Image>();
+		Image windArrow = Make("Wind Arrow", hud.transform).AddComponent<Image>();
 		windArrow.gameObject.AddComponent<Animator>();
-		Text windText = Label("Wind Speed", windIndicator.transform, "");
+		Text windText = Label("Wind Speed", hud.transform, "");
 		Text warningCountdown = Label("Countdown", hud.transform, "");
 		Image clocksTicking = Notice("Clocks Ticking", hud.transform, "THE CLOCK IS TICKING!");
 		Image warning = Notice("Warning", hud.transform, "WARNING: WIND AND RAIN!");
@@ -111,6 +111,7 @@ public static class Scene {
 		Text gameOverScoreText = Label("Final Score", gameOverMenu.transform, "");
 		GameObject retryButton = Button("Retry", gameOverMenu.transform, () => gc.RestartGame()).gameObject;
 		Button("Menu", gameOverMenu.transform, () => gc.BackToMenu());
+		Button("High Scores", gameOverMenu.transform, () => gc.ShowHighScoresRetryMenu());
 		GameObject screenshotSelector = Make("Screenshot Selector", canvas);
 		GameObject shareButton = Button("Share", gameOverMenu.transform, () => {
 			screenshotSelector.SetActive(true);

@@ -114,6 +114,8 @@ public class GameRulesTests {
 		game.Run("wait 1");
 		Assert.Equal(4, gc.mainCamera.transform.position.x, 2);
 		Assert.False(gc.warning.gameObject.activeSelf);
+		Assert.True(Game.Shown("Wind Speed"));
+		Assert.Equal(gc.windSpeed.ToString(), gc.windText.text);
 		ClearStreet(game);
 		Cat cat = Game.WaitingCat();
 		game.Run("key Space\nwait 0.3");

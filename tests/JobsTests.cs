@@ -110,7 +110,11 @@ public class PlayTests {
 		Assert.False(Game.Shown("Tap Anywhere To Drop"));
 		Assert.NotNull(Game.WaitingCat());
 		game.Until(() => gc.isGameOver, 20);
-		game.Run("wait 3\nclick Submit\nclick Close\nclick Menu\nwait 0.1");
+		game.Run("wait 3\nclick Submit\nclick Close\nclick High Scores");
+		Assert.True(Game.Shown("High Scores Menu"));
+		game.Run("click Close");
+		Assert.True(Game.Shown("Game Over Menu"));
+		game.Run("click Menu\nwait 0.1");
 		Assert.True(Game.Shown("Start Menu"));
 		Assert.False(game.gc.isTimerRunning);
 	}
