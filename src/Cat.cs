@@ -361,7 +361,6 @@ public class Cat : MonoBehaviour, PauseableObserver
 			/// 50 points and 50 extra time
 			if(pointValue >= 50)
 			{
-				// calculatePoints can return up to 60, so the score is capped here.
 				pointValue = 50;
 
 				if(!gameController.isTutorialRunning)
@@ -507,9 +506,9 @@ public class Cat : MonoBehaviour, PauseableObserver
 		{		
 			int pointRangeMin = 10;
 			float catDistRange = catPersonDistMax - catPersonDistMin;
-			float hitAccuracy = catPersonDist / catDistRange;
+			float hitAccuracy = (catPersonDistMax - catPersonDist) / catDistRange;
 			float pointRange = 50 - pointRangeMin;
-			float rawPoints = hitAccuracy * pointRange;
+			float rawPoints = pointRangeMin + hitAccuracy * pointRange;
 			// Rounds to the nearest 10: raw 34 becomes 30, raw 35 becomes 40.
 			float rounded = Mathf.RoundToInt(rawPoints / pointRangeMin) * pointRangeMin;
 			pointValue = (int)rounded;

@@ -39,7 +39,7 @@ public class GameRulesTests {
 		Assert.Equal(50, Land(game, 0, false, false));
 		Assert.True(gc.popUpPurrrfect.gameObject.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Equal(30, Land(game, 0.03f, false, false));
+		Assert.Equal(40, Land(game, 0.03f, false, false));
 		Assert.Equal(30, Land(game, 0.1f, false, false));
 		Assert.True(gc.popUpSupercat.gameObject.activeSelf);
 		Assert.Equal(30, Land(game, 0.1f, false, true));
