@@ -1373,6 +1373,7 @@ public class GameController : MonoBehaviour {
 	public void GameOverMenu () {
 			Debug.Log("GameOverMenu()");
 			isGameOver = true;
+			isTimerRunning = false;
 			GameOverCamMove(catSpawnerScript.activeCat);
 			warningCountdown.gameObject.SetActive(false);
 			isWarningCountdownPlaying = false;
