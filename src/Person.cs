@@ -149,7 +149,7 @@ public class Person : MonoBehaviour, PauseableObserver {
 	}
 
 	bool HasHitReverseLimit() {
-		return reverseCount >= 0; 
+		return reverseCount >= 1;
 	}
 
 	bool HasCollided() {

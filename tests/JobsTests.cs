@@ -57,7 +57,9 @@ public class PlayTests {
 		Assert.Contains("Coin(Clone)", game.Run("show"));
 		Assert.Equal("Idle", GameObject.Find("Phone(Clone)").GetComponent<Animator>().state);
 		Assert.Equal("Coin", gc.audioSfx.GetComponent<AudioSource>().lastOneShot.name);
-		Assert.Contains(Game.People(), p => p.collisionCount == 1);
+		Rigidbody2D hit = Game.People().Single(p => p.collisionCount == 1).GetComponent<Rigidbody2D>();
+		float walking = hit.velocity.x;
+		game.Until(() => hit.velocity.x * walking < 0, 3);
 		game.Until(() => gc.currentLvl == 1 && Game.WaitingCat() != null);
 		Assert.Equal(1.89f, Game.WaitingCat().transform.position.y, 2);
 		Assert.Equal("Open", gc.bldg00Levels[1].transform.Find("Window").GetComponent<Animator>().state);
