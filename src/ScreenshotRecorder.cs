@@ -101,7 +101,7 @@ public class ScreenshotRecorder : MonoBehaviour {
 				fileToDelete = gifQueue.Dequeue();
 			}
 
-			deleteFileAndMetaFile(fileToDelete);
+			deleteFile(fileToDelete);
 		}
 
 		lock (gifQueue) {
