@@ -40,12 +40,15 @@ public class SoundController : MonoBehaviour
 	{
 		if (isMusicOn)
 		{
-			// Only the melody source is muted. Bass and drums keep their volume.
 			gameController.audioMusicMelody.GetComponent<AudioSource>().volume = gameController.audioMusicOnVolume;
+			gameController.audioMusicBass.GetComponent<AudioSource>().volume = gameController.audioMusicOnVolume;
+			gameController.audioMusicDrums.GetComponent<AudioSource>().volume = gameController.audioMusicOnVolume;
 		}
 		else
 		{
 			gameController.audioMusicMelody.GetComponent<AudioSource>().volume = 0.0f;
+			gameController.audioMusicBass.GetComponent<AudioSource>().volume = 0.0f;
+			gameController.audioMusicDrums.GetComponent<AudioSource>().volume = 0.0f;
 		}
 	}
 
