@@ -332,6 +332,7 @@ public class GameController : MonoBehaviour {
     if (!gameSettings.isAdFreeUpgrade && gameSettings.playCount % 10 == 0) {
       // Push buy menu to take focus every 10 plays
       PushMenu(buyModal);
+      wasSceneReloaded = false;
     } else {
       if (wasSceneReloaded) {
         wasSceneReloaded = false;

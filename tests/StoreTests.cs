@@ -69,13 +69,17 @@ public class StoreTests {
 		Game game = new Game();
 		for (int i = 2; i <= 9; i++) game = game.Relaunch();
 		Assert.True(Game.Shown("Start Menu"));
-		game = game.Relaunch();
+		game.PlayUntilGameOver();
+		game.Run("click Submit\nclick Close\nkey Space\nwait 0.1");
 		Assert.True(Game.Shown("Buy Modal"));
 		Assert.False(Game.Shown("Start Menu"));
 		game.Run("click No Thanks");
 		Assert.True(Game.Shown("Start Menu"));
+		game.PlayUntilGameOver();
+		game.Run("click Submit\nclick Close\nclick Menu\nwait 0.1");
+		Assert.True(Game.Shown("Start Menu"));
 		game.gc.SaveAdFreeUpgrade(true);
-		for (int i = 11; i <= 20; i++) game = game.Relaunch();
+		for (int i = 12; i <= 21; i++) game = game.Relaunch();
 		Assert.False(Game.Shown("Buy Modal"));
 	}
 }
