@@ -5,6 +5,7 @@ using Moments;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 /// <summary>
@@ -342,8 +343,11 @@ public class ScreenshotRecorder : MonoBehaviour {
 		right.gameObject.SetActive(rightActive);
 	}
 
+	/// <summary>
+	/// Zero until every queued still's raw file is written, about three seconds after capture.
+	/// </summary>
 	public int ScreenshotCount() {
-		return stillShotQueue.Count;
+		return stillShotQueue.All(path => File.Exists(path + ".t2d")) ? stillShotQueue.Count : 0;
 	}
 
 	/// <summary>
