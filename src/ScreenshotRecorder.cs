@@ -143,6 +143,9 @@ public class ScreenshotRecorder : MonoBehaviour {
 
 	public void ClearStillsList() {
 		foreach (GameObject image in imagePreviews) {
+			Sprite sprite = image.GetComponent<UnityEngine.UI.Image>().sprite;
+			Destroy(sprite.texture);
+			Destroy(sprite);
 			image.transform.SetParent(null);
 			Destroy(image);
 		}
@@ -206,6 +209,7 @@ public class ScreenshotRecorder : MonoBehaviour {
 		// Raw bytes have no header. Reading them back needs the same size and constructor, so the
 		// screen size must not change before display.
 		byte[] rawData = screenImage.GetRawTextureData();
+		Destroy(screenImage);
 		yield return new WaitForSeconds (1f);
 
 		// The closure owns rawData. The file is written off the main thread.

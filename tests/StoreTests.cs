@@ -97,11 +97,13 @@ public class ShareAndWinTests {
 		Assert.Equal(360, png[18] << 8 | png[19]);
 		Assert.Equal(640, png[22] << 8 | png[23]);
 		Transform selector = GameObject.Find("Screenshot Selector").transform;
-		Assert.NotNull(selector.Find(NativeShare.lastFiles[0].Replace(".png", "")).GetComponent<Image>().sprite);
+		Sprite preview = selector.Find(NativeShare.lastFiles[0].Replace(".png", "")).GetComponent<Image>().sprite;
+		Assert.NotNull(preview);
 		game.Run("click Left Arrow\nclick Right Arrow");
 		Assert.False(Game.Shown("Left Arrow"));
-		game.Run("click Cancel");
+		game.Run("click Cancel\nwait 0");
 		Assert.Equal(4, selector.childCount);
+		Assert.True(preview.texture == null);
 		Assert.False(Game.Shown("Screenshot Selector"));
 	}
 

@@ -219,6 +219,8 @@ namespace UnityEngine {
 				}
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
+			} else {
+				obj.destroyed = true;
 			}
 		}
 
