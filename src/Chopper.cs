@@ -27,8 +27,6 @@ public class Chopper : MonoBehaviour {
       float moveFraction = chopperMoveTimePassed / chopperMoveDuration;
       transform.position = new Vector3(transform.position.x, Mathf.SmoothStep(oldChopperPosY, newChopperPosY, moveFraction), transform.position.z);
 
-      // Resetting the timer here lets the next AdvanceChopper start from zero without clearing it
-      // itself.
       if (chopperMoveTimePassed >= chopperMoveDuration) {
         isChopperAdvancing = false;
         chopperMoveTimePassed = 0;
@@ -39,6 +37,7 @@ public class Chopper : MonoBehaviour {
   public void AdvanceChopper(float moveDur) {
     Debug.Log("AdvanceChopper() has been called in Chopper.cs");
     chopperMoveDuration = moveDur;
+    chopperMoveTimePassed = 0;
 
     // Starting from the current height, not the last target, keeps a glide that is cut short by a
     // new call from jumping.
