@@ -48,10 +48,11 @@ public class GameOverCat : MonoBehaviour {
 		// play a SFX for 25% of the collisions to not be overwhelming
 		if (gameController.IsSfxOn() && Random.Range(0, 4) == 0) {
 			// quieter when the cat is off screen
+			float volume = audioVolume;
 			if (isOffScreen) {
-				audioVolume = audioVolume * 0.5f;
+				volume = audioVolume * 0.5f;
 			}
-			audioSfx.GetComponent<AudioSource>().PlayOneShot (meowSound, audioVolume);
+			audioSfx.GetComponent<AudioSource>().PlayOneShot (meowSound, volume);
 		}
 	}
 
