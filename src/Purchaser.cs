@@ -59,6 +59,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	{
 		if (bannerView != null) {
 			bannerView.Destroy ();
+			bannerView = null;
 		}
 	}
 
