@@ -67,7 +67,7 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 			// Calculate the origin of the person prefab so it appears just above the source spawner
 			// i.e. flat on the ground with bottom of prefab at top of the spawner point
 			var renderer = arr.GetComponent<Renderer>();
-			float height = renderer.bounds.size.x;
+			float height = renderer.bounds.size.y;
 			Vector3 position = new Vector3(spawner.transform.position.x, spawner.transform.position.y + height, spawner.transform.position.z);
 
 			// random speed for each person walking
