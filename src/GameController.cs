@@ -1536,7 +1536,9 @@ public class GameController : MonoBehaviour {
 				nameInputField.text = gameSettings.LastNameEntry;
 		}
 
-    PushMenu(gameOverMenu);
+    if (!isActiveMenu(gameOverMenu)) {
+      PushMenu(gameOverMenu);
+    }
     PushMenu(highScoreInputMenu);
 
     nameInputField.Select();
