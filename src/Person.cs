@@ -64,7 +64,7 @@ public class Person : MonoBehaviour, PauseableObserver {
 
 	public void Unpause() {
 		rb.velocity = pausedVelocity;
-		animator.StartPlayback ();
+		animator.StopPlayback ();
 		animator.speed = pausedAnimationSpeed;
 		pausedVelocity = Vector3.zero;
 	}
@@ -82,7 +82,7 @@ public class Person : MonoBehaviour, PauseableObserver {
 		float pauseTime = 0.15f + gameController.currentLvl * 0.08f;
 		yield return new WaitForSeconds (pauseTime);
 		rb.velocity = pauseOnHitVelocity;
-		animator.StartPlayback ();
+		animator.StopPlayback ();
 		animator.speed = pauseOnHitAnimationSpeed;
 		pauseOnHitVelocity = Vector3.zero;
 

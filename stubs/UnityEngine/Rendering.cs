@@ -125,7 +125,7 @@ namespace UnityEngine {
 			triggers.Add(name);
 		}
 
-		public void StartPlayback() {
+		public void StopPlayback() {
 		}
 
 		internal override void Cloned() {
