@@ -20,7 +20,7 @@ public class Utils
 			Debug.Log("Cannot find 'GameController' script");
 		}
 
-		return (gameController);
+		return gameController;
 	}
 
 	public static bool GetRandomBool() {
@@ -94,9 +94,9 @@ public class Utils
 		string ordinalNumber = string.Empty;
 
 		// This is the tens digit, so 11–13 and 111–113 end in "th", while 22 gives "22nd".
-		int tempInt = (int)(System.Math.Floor((decimal)number / 10) % 10);
+		int tensDigit = (int)(System.Math.Floor((decimal)number / 10) % 10);
 
-		if (tempInt == 1) {
+		if (tensDigit == 1) {
 			ordinalNumber = "th";
 		} else {
 			switch ((number % 10)) {
@@ -120,7 +120,7 @@ public class Utils
 
 	public static bool HandleCatCollision(Collision2D collision, GameObject collidee, Person personScript, float yOffset)
 	{
-		bool hasCollived = false;
+		bool hasCollided = false;
 
 		if (collision != null)
 		{
@@ -128,12 +128,12 @@ public class Utils
 			{
 			    if (collision.collider.gameObject.name.Contains("Cat"))
 			    {
-					hasCollived = true;
+					hasCollided = true;
 				}
 			}
 		}
 
-		return hasCollived;
+		return hasCollided;
 	}
 
 	public static List<GameObject> LoadPrefabs(string prefabType) {
