@@ -113,7 +113,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 	void Update () 
 	{
 		// Mouse and touch drops count only inside this rect; Space and Return work anywhere.
-		RectTransform d = gameController.clickDropArea.GetComponent<RectTransform>();
+		RectTransform dropArea = gameController.clickDropArea.GetComponent<RectTransform>();
 
 		/// Drop on space or right click or left click or tap
 		if(isGameOver == false && !isPaused && !gameController.IsPauseMenuActive && isReleased == false)
@@ -124,13 +124,13 @@ public class Cat : MonoBehaviour, PauseableObserver
 				(((Input.GetMouseButtonDown(0)) 
 					|| (Input.GetMouseButtonDown(1)) 
 					|| (Input.GetMouseButtonDown(2))) 
-					&& (RectTransformUtility.RectangleContainsScreenPoint(d, Input.mousePosition))
+					&& (RectTransformUtility.RectangleContainsScreenPoint(dropArea, Input.mousePosition))
 				)
 
 				||
 
 				(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began
-					&& RectTransformUtility.RectangleContainsScreenPoint(d, Input.GetTouch(0).position))
+					&& RectTransformUtility.RectangleContainsScreenPoint(dropArea, Input.GetTouch(0).position))
 				)
 			{
 				gameController.catFallingNull.GetComponent<Animator>().Play("CatFallingNull");
@@ -483,7 +483,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 	{
 		// Only the x centres of both BoxCollider2D bounds count; height is ignored.
 		float personX = collision.collider.gameObject.GetComponent<BoxCollider2D>().bounds.center.x;
-		float catX = this.gameObject.gameObject.GetComponent<BoxCollider2D>().bounds.center.x;
+		float catX = this.gameObject.GetComponent<BoxCollider2D>().bounds.center.x;
 
 		float catPersonDist = Mathf.Abs(personX - catX);
 

@@ -27,13 +27,12 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 	void Start () {
 		gameController = Utils.GetGameController ();
 		List<GameObject> srcPersonPrefabs = Utils.LoadPrefabs ("Person");
-		System.Random rnd = new System.Random ();
 		while (srcPersonPrefabs.Count > 0) {
 			int rndIndex = Utils.GetRandomIndex (srcPersonPrefabs);
-			GameObject arr = srcPersonPrefabs [rndIndex];
-			arr.GetComponent<Person> ().prefabNumber = Utils.PadNumericStringWithZeros(rndIndex + 1);
-			personPrefabs.Add (arr);
-			srcPersonPrefabs.Remove (arr);
+			GameObject personPrefab = srcPersonPrefabs [rndIndex];
+			personPrefab.GetComponent<Person> ().prefabNumber = Utils.PadNumericStringWithZeros(rndIndex + 1);
+			personPrefabs.Add (personPrefab);
+			srcPersonPrefabs.Remove (personPrefab);
 		}
 	}
 
@@ -50,7 +49,7 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 		if (spawnTimer <= 0 && !isPaused && !gameController.IsPauseMenuActive && !gameController.isRespawning && !gameController.isRestarting) {
 			spawnTimer = 1.9f;
 
-			GameObject arr = personPrefabs [numberOfSpawns++ % personPrefabs.Count];
+			GameObject personPrefab = personPrefabs [numberOfSpawns++ % personPrefabs.Count];
 
 			if (gameController.isWindStarted && gameController.windSpeed >= 5) {
 				if (gameController.isWindFacingLeft) {
@@ -66,7 +65,7 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 
 			// Calculate the origin of the person prefab so it appears just above the source spawner
 			// i.e. flat on the ground with bottom of prefab at top of the spawner point
-			var renderer = arr.GetComponent<Renderer>();
+			var renderer = personPrefab.GetComponent<Renderer>();
 			float height = renderer.bounds.size.y;
 			Vector3 position = new Vector3(spawner.transform.position.x, spawner.transform.position.y + height, spawner.transform.position.z);
 
@@ -82,7 +81,7 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 			}
 
 			Debug.Log ("Instantiating personPrefab");
-			GameObject person = Instantiate (arr,
+			GameObject person = Instantiate (personPrefab,
 				position,
 				Quaternion.identity);
 			activePersons.Add (person);
