@@ -96,7 +96,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 
 		activeCat = this.gameObject;
 
-		timeScaleEnd = 0.15f;
+		timeScaleEnd = GameConstants.SloMoTimeScale;
 
 		rb = GetComponent<Rigidbody2D>();
             
@@ -208,12 +208,12 @@ public class Cat : MonoBehaviour, PauseableObserver
 		/// if wind is active
 		if(gameController.isWindFacingLeft == true && gameController.windSpeed > 0)
 		{
-			Vector2 windForce = new Vector2(gameController.windSpeed * -0.5f, 0);
+			Vector2 windForce = new Vector2(gameController.windSpeed * -GameConstants.WindSpeedMultiplier, 0);
 	    	rb.AddForce(windForce);
 		}
 		else if(gameController.isWindFacingLeft == false && gameController.windSpeed > 0)
 		{
-			Vector2 windForce = new Vector2(gameController.windSpeed * 0.5f, 0);
+			Vector2 windForce = new Vector2(gameController.windSpeed * GameConstants.WindSpeedMultiplier, 0);
 	    	rb.AddForce(windForce);
 		}
 	}
@@ -224,11 +224,11 @@ public class Cat : MonoBehaviour, PauseableObserver
 	{
 		// Slow motion starts at most once per cat, from level 2, and only on a circle collider of
 		// an object whose name contains "Person".
-		if(gameController.currentLvl >= 2 && collider is CircleCollider2D && (collider.gameObject.name.Contains("Person")) && (wasSlomoTriggered == false))
+		if(gameController.currentLvl >= GameConstants.LevelSlomoStarts && collider is CircleCollider2D && (collider.gameObject.name.Contains("Person")) && (wasSlomoTriggered == false))
 		{
 			timeScaleStart = 1f;
 			// A smaller physics step keeps motion smooth while time is slowed.
-			Time.fixedDeltaTime = 0.002f;
+			Time.fixedDeltaTime = GameConstants.FixedTimestepSloMo;
 				
 
 			isSlowMoTransitionActive = true;
@@ -304,7 +304,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 		Time.timeScale = 1f;
 		isSlowMoTransitionActive = false;
 		// Restores the physics step to 0.013333 s, about 75 steps per second.
-		Time.fixedDeltaTime = 0.013333f;
+		Time.fixedDeltaTime = GameConstants.FixedTimestepStart;
 		parent = collision.gameObject.transform;
 
 
@@ -324,7 +324,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 
 		/// Calculate points to add as time
 		/// Bonus time of 3.0f is given, regardless of how many points scored and regardless of close or far landing
-		float pointsToAdd = 3f + Mathf.RoundToInt(pointValue/20);
+		float pointsToAdd = GameConstants.timerAddBase + Mathf.RoundToInt(pointValue/20);
 		gameController.AddToTimer(pointsToAdd);
 
 		StartCoroutine(gameController.PauseTimerAfter(0.7f));
@@ -359,9 +359,9 @@ public class Cat : MonoBehaviour, PauseableObserver
 			camShakeRoughnessBoost += 0.005f;
 
 			/// 50 points and 50 extra time
-			if(pointValue >= 50)
+			if(pointValue >= GameConstants.PointValueMax)
 			{
-				pointValue = 50;
+				pointValue = GameConstants.PointValueMax;
 
 				if(!gameController.isTutorialRunning)
 				{					
@@ -397,7 +397,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 				gameController.popUpEdgyCat.gameObject.SetActive(true);
 
 				/// 100 + 100 extra time
-				pointValue = 200;
+				pointValue = GameConstants.ptValueEdgyCat;
 
 				camShakeMagnitudeBoost += 0.05f;
 				camShakeRoughnessBoost += 0.06f;
@@ -496,18 +496,18 @@ public class Cat : MonoBehaviour, PauseableObserver
 	private int calculatePoints(float catPersonDist)
 	{		
 		// Distances of catPersonDistMax or more keep this base value.
-		int pointValue = 10;
+		int pointValue = GameConstants.PointValueBase;
 
 		if(catPersonDist < catPersonDistMin)
 		{
-			pointValue = 50;
+			pointValue = GameConstants.PointValueMax;
 		}
 		else if(catPersonDist < catPersonDistMax)
 		{		
 			int pointRangeMin = 10;
 			float catDistRange = catPersonDistMax - catPersonDistMin;
 			float hitAccuracy = (catPersonDistMax - catPersonDist) / catDistRange;
-			float pointRange = 50 - pointRangeMin;
+			float pointRange = GameConstants.PointValueMax - pointRangeMin;
 			float rawPoints = pointRangeMin + hitAccuracy * pointRange;
 			// Rounds to the nearest 10: raw 34 becomes 30, raw 35 becomes 40.
 			float rounded = Mathf.RoundToInt(rawPoints / pointRangeMin) * pointRangeMin;
@@ -559,7 +559,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 
 			Time.timeScale = 1f;
 			isSlowMoTransitionActive = false;
-			Time.fixedDeltaTime = 0.013333f;
+			Time.fixedDeltaTime = GameConstants.FixedTimestepStart;
 
 			gameController.RespawnCat();		
 		}
@@ -572,7 +572,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 
 	private void attachCatDefault(Collision2D collision)
 	{
-		transform.localPosition = new Vector3(0.0f, 0.25f, 0f);
+		transform.localPosition = new Vector3(0.0f, GameConstants.catAttachMidPosY, 0f);
 
 		anim.Play("Cat"+prefabNumber+"_Attach");
 
@@ -581,21 +581,21 @@ public class Cat : MonoBehaviour, PauseableObserver
 
 	private void attachCatFacecat(Collision2D collision)
 	{
-		transform.localPosition = new Vector3(0.12f, 0.16f, 0f);
+		transform.localPosition = new Vector3(GameConstants.catAttachFrontPosX, GameConstants.catAttachFrontPosY, 0f);
 
 		anim.Play("Cat"+prefabNumber+"_AttachFront");
 	}
 
 	private void attachCatSupercat(Collision2D collision)
 	{
-		transform.localPosition = new Vector3(-0.14f, 0.17f, 0f);
+		transform.localPosition = new Vector3(GameConstants.catAttachBackPosX, GameConstants.catAttachBackPosY, 0f);
 
 		anim.Play("Cat"+prefabNumber+"_AttachBack");
 	}
 
 	private void attachCatBarely(Collision2D collision)
 	{
-		transform.localPosition = new Vector3(0.0f, 0.25f, 0f);
+		transform.localPosition = new Vector3(0.0f, GameConstants.catAttachMidPosY, 0f);
 
 		anim.Play("Cat"+prefabNumber+"_Attach");
 
@@ -618,7 +618,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 	{
 		Debug.Log("AdvanceLevelAfterDelay() currentlevel = " + gameController.currentLvl);
 		
-		yield return new WaitForSeconds(0.5f);
+		yield return new WaitForSeconds(GameConstants.advanceLevelDelay);
 
 		gameController.AdvanceLevelOrBuilding();
 
@@ -655,12 +655,12 @@ public class Cat : MonoBehaviour, PauseableObserver
 	/// </summary>
 	IEnumerator ScurryAfterDelay()
     {
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(GameConstants.CatScurryDelaySeconds);
 
         /// 50% chance the cat starts running left or right
         bool isRunningLeft = Utils.GetRandomBool();
 
-        float scurryXVelocity = 10f;
+        float scurryXVelocity = GameConstants.CatScurrySpeed;
 
         if (isRunningLeft == true)
         {
