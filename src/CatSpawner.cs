@@ -56,7 +56,7 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
         catPrefabs = new List<GameObject>(gameController.LoadCatPrefabs());
 
         // Cats spawn 0.09 above the current level's origin, at its x and z.
-        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + 0.09f;
+        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + GameConstants.catSpawnPosYDelta;
 
         catSpawnPos = new Vector3(
             gameController.currentBldgLevels[gameController.currentLvl].transform.position.x, 
@@ -90,10 +90,10 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
             yield break;
         }
 
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSeconds(GameConstants.CatInstantiationDelaySeconds);
         Debug.Log("Instantiating cat with InstantiateAfterDelay()");
 
-        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + 0.09f;
+        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + GameConstants.catSpawnPosYDelta;
 
         catSpawnPos = new Vector3(
             gameController.currentBldgLevels[gameController.currentLvl].transform.position.x, 
@@ -123,11 +123,11 @@ public class CatSpawner : MonoBehaviour, PauseableObserver
     }
 
     public IEnumerator RespawnTutorialCat() {
-        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(GameConstants.tutorialCatRespawnDelay);
 
         Debug.Log("RespawnTutorialCat()");
 
-        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + 0.09f;
+        catSpawnPosY = gameController.currentBldgLevels[gameController.currentLvl].transform.position.y + GameConstants.catSpawnPosYDelta;
 
         catSpawnPos = new Vector3(
             gameController.currentBldgLevels[gameController.currentLvl].transform.position.x, 

@@ -101,8 +101,8 @@ public class Person : MonoBehaviour, PauseableObserver {
 		lightAnim.Play("Flash");
 
 		// make the person walk faster
-		rb.velocity = rb.velocity * 2;
-		animator.speed = animator.speed * 1.6f;
+		rb.velocity = rb.velocity * GameConstants.PersonImpactVelocityIncreaseFactor;
+		animator.speed = animator.speed * GameConstants.PersonImpactAnimationSpeedIncreaseFactor;
 
 		// main increment in collisions... don't let more than one collision count (ideally)
 		collisionCount++;

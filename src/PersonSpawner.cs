@@ -47,7 +47,7 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 
 		spawnTimer -= Time.deltaTime;
 		if (spawnTimer <= 0 && !isPaused && !gameController.IsPauseMenuActive && !gameController.isRespawning && !gameController.isRestarting) {
-			spawnTimer = 1.9f;
+			spawnTimer = GameConstants.PersonIntervalSeconds;
 
 			GameObject personPrefab = personPrefabs [numberOfSpawns++ % personPrefabs.Count];
 
@@ -73,11 +73,11 @@ public class PersonSpawner : MonoBehaviour, PauseableObserver {
 			if (gameController.isTutorialRunning) {
 				walkingSpeed = 0.5f;
 				walkingVelocity = new Vector2 (walkingSpeed, 0);
-				animatorSpeed = walkingSpeed * 2.6f;
+				animatorSpeed = walkingSpeed * GameConstants.AnimationSpeedFactor;
 			} else {
-				walkingSpeed = UnityEngine.Random.Range (0.5f, 0.9f);
+				walkingSpeed = UnityEngine.Random.Range (GameConstants.VelocityLowBound, GameConstants.VelocityHighBound);
 				walkingVelocity = new Vector2 (walkingSpeed, 0);
-				animatorSpeed = walkingSpeed * 2.6f;
+				animatorSpeed = walkingSpeed * GameConstants.AnimationSpeedFactor;
 			}
 
 			Debug.Log ("Instantiating personPrefab");
