@@ -30,10 +30,10 @@ public class GameSettings {
 		if (!GetHighScoreRank(score).HasValue) return null;
 
 		// for safety, no more than 10 high scores should ever exist > 10. Null ranks (i.e. low scores) will never be added to the list
-		if (HighScores.Count >= 10) {
+		if (HighScores.Count >= GameConstants.NumberOfHighScoresToStore) {
 			int highestIndexToKeep = 9;
 			for( int i = highestIndexToKeep; i < HighScores.Count; i++ ) {
-				HighScores.RemoveRange (highestIndexToKeep, HighScores.Count - 10 + 1);
+				HighScores.RemoveRange (highestIndexToKeep, HighScores.Count - GameConstants.NumberOfHighScoresToStore + 1);
 			}
 		}
 		var newHighScore = new HighScore (name, score);
@@ -47,7 +47,7 @@ public class GameSettings {
 		if (newScore < 1) {
 			return null;
 		}
-		var hasReachedMax = HighScores.Count >= 10;
+		var hasReachedMax = HighScores.Count >= GameConstants.NumberOfHighScoresToStore;
 		if (hasReachedMax && newScore <= HighScores [9].Score) {
 			return null;
 		}
