@@ -298,7 +298,7 @@ public class GameController : MonoBehaviour {
 		warningCountdown.gameObject.SetActive(false);
     isWarningCountdownPlaying = false;
 		highScoreInputTemplateText = highScoreInputSubheader.text;
-		personSpawnerXBuffer = 0.1f;
+		personSpawnerXBuffer = GameConstants.PersonSpawnerXBuffer;
 		bldgLevelsArray = new GameObject[3][];
 		bldgLevelsArray [0] = bldg00Levels;
 		bldgLevelsArray [1] = bldg01Levels;
@@ -383,14 +383,14 @@ public class GameController : MonoBehaviour {
 
 		if (isGameOverCamMoveStarted) {
 			camMoveTimePassed += Time.deltaTime;
-			float fraction = camMoveTimePassed / 0.4f;
-			mainCamera.orthographicSize = Mathf.SmoothStep(camSize, 0.8f, fraction);
+			float fraction = camMoveTimePassed / GameConstants.gameOverCamMoveTime;
+			mainCamera.orthographicSize = Mathf.SmoothStep(camSize, GameConstants.gameOverCamTargetSize, fraction);
 			mainCamera.transform.position = new Vector3(
 				Mathf.SmoothStep(camPosX, camTargetPosX, fraction),
 				Mathf.SmoothStep(camPosY, camTargetPosY, fraction),
         Mathf.SmoothStep(camPosZ, camTargetPosZ, fraction)
 			);
-			if (camMoveTimePassed >= 0.4f) {
+			if (camMoveTimePassed >= GameConstants.gameOverCamMoveTime) {
 				isGameOverCamMoveStarted = false;
 				camMoveTimePassed = 0;
 			}
@@ -414,7 +414,7 @@ public class GameController : MonoBehaviour {
 				mainCamera.transform.position.z
 			);
 
-			if (bldgCamMoveXTimePassed > 1.8f) {
+			if (bldgCamMoveXTimePassed > GameConstants.bldgCamMoveYStartTime) {
 				bldgCamMoveYTimePassed += Time.deltaTime;
 				float fractionY = bldgCamMoveYTimePassed / bldgCamMoveYTime;
 				mainCamera.transform.position = new Vector3(
@@ -490,7 +490,7 @@ public class GameController : MonoBehaviour {
 	}
 
   public GameObject[] LoadCatPrefabs() {
-    selectedCats = new int[3];
+    selectedCats = new int[GameConstants.catCrewSize];
 
     if (gameSettings.isMasterModeOn) {
 			masterTitle.SetActive(true);
@@ -504,7 +504,7 @@ public class GameController : MonoBehaviour {
 			selectedCats[2] = 2;
 		}
 
-    catCrew = new GameObject[3];
+    catCrew = new GameObject[GameConstants.catCrewSize];
     catCrew[0] = catPrefabs[selectedCats[0]];
     catCrew[1] = catPrefabs[selectedCats[1]];
     catCrew[2] = catPrefabs[selectedCats[2]];
@@ -563,8 +563,8 @@ public class GameController : MonoBehaviour {
 		tapToPause.SetActive(false);
 
     if (!debugEndGameToggle.GetComponent<Toggle>().isOn) {
-      currentBldg = 0;
-      currentLvl = 0;
+      currentBldg = GameConstants.startingBldg;
+      currentLvl = GameConstants.startingLvl;
     } else {
       currentBldg = 2;
       currentLvl = 6;
@@ -629,7 +629,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void StartTimer() {
-		timer = 10f;
+		timer = GameConstants.timerStart;
 		isTimerRunning = true;
 	}
 
@@ -830,7 +830,7 @@ public class GameController : MonoBehaviour {
 
 	public void OnPersonEscape(bool personEscapedLeft) {
     numPeopleEscaped++;
-    int diffPoints = -10 * numPeopleEscaped;
+    int diffPoints = GameConstants.personEscapePointPenaltyPerPerson * numPeopleEscaped;
 
     if (personEscapedLeft) {
       popUpSubtractPointsLeft.text = diffPoints.ToString();
@@ -870,22 +870,22 @@ public class GameController : MonoBehaviour {
 	}
 
   public void AdvanceLevelOrBuilding () {
-    if (!isChopperActive && currentBldg >= 2 && currentLvl >= 6 && currentChopperLvl < 2) {
+    if (!isChopperActive && currentBldg >= 2 && currentLvl >= 6 && currentChopperLvl < GameConstants.MaxChopperLvl) {
       StartCoroutine(AdvanceToChopper());
     }
 
     AdvanceCurrentCatInt();
-    if (isChopperActive && currentChopperLvl >= 2) {
+    if (isChopperActive && currentChopperLvl >= GameConstants.MaxChopperLvl) {
 			StartCoroutine(GameOverWin());
-    } else if (isChopperActive && currentChopperLvl < 2) {
-      audioMusicMelody.GetComponent<AudioSource>().pitch += 0.02f;
-      audioSfx.GetComponent<AudioSource>().pitch += 0.02f;
+    } else if (isChopperActive && currentChopperLvl < GameConstants.MaxChopperLvl) {
+      audioMusicMelody.GetComponent<AudioSource>().pitch += GameConstants.MusicPitchAddInterval;
+      audioSfx.GetComponent<AudioSource>().pitch += GameConstants.MusicPitchAddInterval;
       AdvanceChopper();
 		} else if (currentLvl < maxLvl) {
       StartCoroutine(AdvanceLevel());
 		} else {
-			audioMusicMelody.GetComponent<AudioSource>().pitch += 0.02f;
-      audioSfx.GetComponent<AudioSource>().pitch += 0.02f;
+			audioMusicMelody.GetComponent<AudioSource>().pitch += GameConstants.MusicPitchAddInterval;
+      audioSfx.GetComponent<AudioSource>().pitch += GameConstants.MusicPitchAddInterval;
 			StartCoroutine(AdvanceBuilding());
 		}
 	}
@@ -985,7 +985,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public IEnumerator StartRespawnCamMove () {
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSeconds(GameConstants.respawnCamMoveDelay);
 
 		float bldgPosX = currentBldgLevels[currentLvl].transform.position.x;
 
@@ -1109,12 +1109,12 @@ public class GameController : MonoBehaviour {
 
   void StartWind () {
 		UpdateWind();
-    if (currentBldg == 1) {
+    if (currentBldg == GameConstants.bldgToStartWind) {
 			warning.gameObject.SetActive(true);
 			StartCoroutine(DeactivateWarning());
 		}
     isWindStarted = true;
-    windSpeed = 1;
+    windSpeed = GameConstants.windBaseSpeed;
     UpdateWindSpeedText();
     StartRain();
     if (isWindFacingLeft) {
@@ -1125,7 +1125,7 @@ public class GameController : MonoBehaviour {
   }
 
   void StartTraffic () {
-		if (currentBldg == 2) {
+		if (currentBldg == GameConstants.bldgToStartTraffic) {
 			warningRushHour.gameObject.SetActive(true);
 			StartCoroutine(DeactivateWarning());
 		}
@@ -1172,7 +1172,7 @@ public class GameController : MonoBehaviour {
 	void UpdateWind () {
 		// Wind Speed increments over time to increase difficulty.
 		int newMinWindSpd = 1 + (int) (currentLvl / 3f);
-		int newMaxWindSpd = Mathf.Min(6, currentLvl + 2) + 1;
+		int newMaxWindSpd = Mathf.Min(GameConstants.windMaxSpeed, currentLvl + 2) + 1;
 		windSpeed = UnityEngine.Random.Range(newMinWindSpd, newMaxWindSpd);
 		UpdateWindSpeedText();
 		isWindFacingLeft = !isWindFacingLeft;
@@ -1228,10 +1228,10 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void AddDifficulties () {
-		if (currentBldg >= 1 && !isWindStarted) {
+		if (currentBldg >= GameConstants.bldgToStartWind && !isWindStarted) {
 			StartWind();
 		}
-		if (currentBldg >= 2 && !isTrafficStarted) {
+		if (currentBldg >= GameConstants.bldgToStartTraffic && !isTrafficStarted) {
 			StartTraffic();
 		}
 	}
