@@ -64,7 +64,7 @@ public class ScreenshotRecorder : MonoBehaviour {
 		}
 
 		// Clear out any old screenshot files
-		string[] filesWithoutExt = Directory.GetFiles(SaveFolder, "screenshot_*");
+		string[] filesWithoutExt = Directory.GetFiles(SaveFolder, GameConstants.ScreenshotFilenamePrefix + "*");
 		foreach (string file in filesWithoutExt) {
 			deleteFile(file);
 		}
@@ -171,7 +171,7 @@ public class ScreenshotRecorder : MonoBehaviour {
 
 		// Base path with no extension. TakeScreenshot adds ".t2d" and DisplayScreenshotOptions
 		// adds ".png".
-		string filepath = SaveFolder + "/screenshot_" + System.DateTime.Now.ToString("yyyyMMddHHmmssffff");
+		string filepath = SaveFolder + "/" + GameConstants.ScreenshotFilenamePrefix + System.DateTime.Now.ToString("yyyyMMddHHmmssffff");
 		// Runs separately, so the path is queued about three seconds before its .t2d file exists.
 		StartCoroutine(TakeScreenshot(filepath));
 
