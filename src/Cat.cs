@@ -28,7 +28,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 	/// Time.deltaTime is scaled, so this duration and the trail interval below are measured in
 	/// slowed game time.
 	/// </summary>
-	private const float slowMoDuration = 0.04f;
+	private const float slowMoDuration = GameConstants.closeCallSloMoTransitionTime;
 	private float slowMoTrailTimeCounter = 0f;
 	private float slowMoTrailTime = 0.02f;
 

@@ -396,18 +396,16 @@ public class GameController : MonoBehaviour {
 			}
 		} else if (isZoomStarted) {
 			zoomTimePassed += Time.deltaTime;
-			const float zoomTime = 1f;
-			float fraction = zoomTimePassed / zoomTime;
+			float fraction = zoomTimePassed / GameConstants.TotalZoomTimeInSeconds;
 			mainCamera.orthographicSize = Mathf.SmoothStep(initialCameraZoom, targetCameraZoom, fraction);
 			mainCamera.transform.position = new Vector3(Mathf.SmoothStep(initialCameraX, targetCameraX, fraction), Mathf.SmoothStep(initialCameraY, targetCameraY, fraction), Mathf.SmoothStep(initialCameraZ, targetCameraZ, fraction));
-			if (zoomTimePassed >= zoomTime) {
+			if (zoomTimePassed >= GameConstants.TotalZoomTimeInSeconds) {
 				isZoomStarted = false;
 				zoomTimePassed = 0;
 			}
 		} else if (isBldgCamMoveStarted) {
 			bldgCamMoveXTimePassed += Time.deltaTime;
-			const float bldgCamMoveXTime = 2.5f;
-			float fraction = bldgCamMoveXTimePassed / bldgCamMoveXTime;
+			float fraction = bldgCamMoveXTimePassed / GameConstants.bldgCamMoveTime;
 			mainCamera.transform.position = new Vector3(
 				Mathf.SmoothStep(initialCameraX, targetCameraX, fraction),
 				mainCamera.transform.position.y,
@@ -429,15 +427,14 @@ public class GameController : MonoBehaviour {
 			float windGustDirection = isWindFacingLeft ? -1 : 1;
 			windZone.windMain = Mathf.SmoothStep(windZone.windMain, windSpeed * 0.45f * windGustDirection, fraction * 0.3f);
 
-			if (bldgCamMoveXTimePassed >= bldgCamMoveXTime) {
+			if (bldgCamMoveXTimePassed >= GameConstants.bldgCamMoveTime) {
 				isBldgCamMoveStarted = false;
 				bldgCamMoveXTimePassed = 0;
 				bldgCamMoveYTimePassed = 0;
 			}
 		} else if (isRespawnCamMoveStarted) {
 			respawnCamMoveTimePassed += Time.deltaTime;
-      const float respawnCamMoveTime = 0f;
-			float fraction = respawnCamMoveTimePassed / respawnCamMoveTime;
+			float fraction = respawnCamMoveTimePassed / GameConstants.respawnCamMoveTime;
 			mainCamera.orthographicSize = Mathf.SmoothStep(initialCameraZoom, targetCameraZoom, fraction);
 			mainCamera.transform.position = new Vector3(
 				Mathf.SmoothStep(initialCameraX, targetCameraX, fraction),
@@ -449,7 +446,7 @@ public class GameController : MonoBehaviour {
 			float windGustDirection = isWindFacingLeft ? -1 : 1;
       windZone.windMain = Mathf.SmoothStep(windZone.windMain, windSpeed * 0.45f * windGustDirection, fraction * 0.3f);
 
-			if (respawnCamMoveTimePassed >= respawnCamMoveTime) {
+			if (respawnCamMoveTimePassed >= GameConstants.respawnCamMoveTime) {
 				isRespawnCamMoveStarted = false;
 				respawnCamMoveTimePassed = 0;
 			}
