@@ -72,8 +72,7 @@ public class GameConstants {
   public const int startingLvl = 0;
 
   // The level that the game should end upon completion.  Set this to -1 if you want the game to loop endlessly.
-  public const int
-      MaxLevel = -1;
+  public const int MaxLevel = -1;
 
   // The max level the chopper animation should be in terms of elevation.
   public const int MaxChopperLvl = 2;
@@ -171,8 +170,7 @@ public class GameConstants {
   public const float PersonImpactVelocityIncreaseFactor = 2.0f;
 
   // Set the animation speed boost per successive impact.
-  public const float
-      PersonImpactAnimationSpeedIncreaseFactor = 1.6f;
+  public const float PersonImpactAnimationSpeedIncreaseFactor = 1.6f;
 
   // Set Cat's Y spawn offset per the spawning person's Y value from calc'd mean Y val in PersonSpawner.cs.
   public const float catSpawnPosYDelta = 0.09f;
@@ -223,8 +221,7 @@ public class GameConstants {
   public const int startingCatLives = 0;
 
   // Set advanced building per level cat life bonus
-  public const int
-      advBldgCatLifeBonus = 1;
+  public const int advBldgCatLifeBonus = 1;
 
   /// <summary>
   /// Slow motion runs the game at 15% speed. The fixed timestep drops with it to 0.002, so the
