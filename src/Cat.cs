@@ -504,7 +504,7 @@ public class Cat : MonoBehaviour, PauseableObserver
 		}
 		else if(catPersonDist < catPersonDistMax)
 		{		
-			int pointRangeMin = 10;
+			int pointRangeMin = GameConstants.PointValueBase;
 			float catDistRange = catPersonDistMax - catPersonDistMin;
 			float hitAccuracy = (catPersonDistMax - catPersonDist) / catDistRange;
 			float pointRange = GameConstants.PointValueMax - pointRangeMin;
