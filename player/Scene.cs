@@ -113,19 +113,13 @@ public static class Scene {
 		Button("Menu", gameOverMenu.transform, () => gc.BackToMenu());
 		Button("High Scores", gameOverMenu.transform, () => gc.ShowHighScoresRetryMenu());
 		GameObject screenshotSelector = Make("Screenshot Selector", canvas);
-		GameObject shareButton = Button("Share", gameOverMenu.transform, () => {
-			screenshotSelector.SetActive(true);
-			gc.DisplayScreenshotOptions();
-		}).gameObject;
+		GameObject shareButton = Button("Share", gameOverMenu.transform, () => gc.DisplayScreenshotOptions()).gameObject;
 		screenshotSelector.AddComponent<Canvas>();
 		screenshotSelector.AddComponent<CanvasScaler>().referenceResolution = new Vector2(360, 640);
 		Make("Screenshot Border", screenshotSelector.transform);
 		Button leftArrow = Button("Left Arrow", screenshotSelector.transform, () => gc.ClickLeftScreenshotArrow());
 		Button rightArrow = Button("Right Arrow", screenshotSelector.transform, () => gc.ClickRightScreenshotArrow());
-		Button("Cancel", screenshotSelector.transform, () => {
-			gc.CancelShareScore();
-			screenshotSelector.SetActive(false);
-		});
+		Button("Cancel", screenshotSelector.transform, () => gc.CancelShareScore());
 		screenshotSelector.SetActive(false);
 
 		GameObject highScoreInputMenu = Menu("High Score Entry");

@@ -1806,6 +1806,7 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void DisplayScreenshotOptions () {
+		PushMenu(screenshotSelector);
 		if (screenshotRecorder.ScreenshotCount() >= 1) {
 			screenshotRecorder.DisplayScreenshotOptions(screenshotSelector);
 			ShareScore(screenshotRecorder.GetLastStillFilePath());

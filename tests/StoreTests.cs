@@ -105,6 +105,7 @@ public class ShareAndWinTests {
 		Assert.Equal(4, selector.childCount);
 		Assert.True(preview.texture == null);
 		Assert.False(Game.Shown("Screenshot Selector"));
+		Assert.True(Game.Shown("Game Over Menu"));
 	}
 
 	[Fact]
