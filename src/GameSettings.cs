@@ -31,7 +31,7 @@ public class GameSettings {
 
 		// for safety, no more than 10 high scores should ever exist > 10. Null ranks (i.e. low scores) will never be added to the list
 		if (HighScores.Count >= GameConstants.NumberOfHighScoresToStore) {
-			int highestIndexToKeep = 9;
+			int highestIndexToKeep = GameConstants.NumberOfHighScoresToStore - 1;
 			for( int i = highestIndexToKeep; i < HighScores.Count; i++ ) {
 				HighScores.RemoveRange (highestIndexToKeep, HighScores.Count - GameConstants.NumberOfHighScoresToStore + 1);
 			}
@@ -48,7 +48,7 @@ public class GameSettings {
 			return null;
 		}
 		var hasReachedMax = HighScores.Count >= GameConstants.NumberOfHighScoresToStore;
-		if (hasReachedMax && newScore <= HighScores [9].Score) {
+		if (hasReachedMax && newScore <= HighScores [GameConstants.NumberOfHighScoresToStore - 1].Score) {
 			return null;
 		}
 		var newHighScore = new HighScore ("temp", newScore);
